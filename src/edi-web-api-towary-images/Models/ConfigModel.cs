@@ -1,0 +1,7 @@
+namespace WebApiTowaryImages.Models
+{
+    public class ConfigModel
+    {
+        public string ImagesPath { get; set; }
+    }
+}
