@@ -25,8 +25,8 @@ namespace WebApiTowaryImages.Controllers
             try
             {
                 
-                string basePath = System.IO.Path.GetFullPath(_configuration.ImagesPath + "\\");
-                string filepath = _configuration.ImagesPath + "\\" + guidPrefix + "\\" + guid + "\\" + filename;
+                string basePath = System.IO.Path.GetFullPath(_configuration.ImagesPath + "/");
+                string filepath = _configuration.ImagesPath + "/" + guidPrefix + "/" + guid + "/" + filename;
                 string fullPath = System.IO.Path.GetFullPath(filepath);
 
                 if (fullPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase) && System.IO.File.Exists(fullPath))
