@@ -1,4 +1,6 @@
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
 using WebApiTowaryImages.Controllers;
 using Xunit;
 
@@ -23,6 +25,18 @@ namespace WebApiTowaryImages.Tests
             Assert.Contains("\"/Attachments/Towary/{guidPrefix}/{guid}/{filename}\"", json);
             Assert.Contains("\"/test\"", json);
             Assert.True((await client.GetAsync("/swagger/index.html")).IsSuccessStatusCode);
+        }
+
+        [Fact]
+        public async Task TestServesPlaceholderPicture()
+        {
+            string contentRoot = _factory.Services.GetRequiredService<IWebHostEnvironment>().ContentRootPath;
+
+            var response = await _factory.CreateClient().GetAsync("/test");
+
+            Assert.Equal(200, (int)response.StatusCode);
+            Assert.Equal("image/jpeg", response.Content.Headers.ContentType.MediaType);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(contentRoot, "Resources", "1a.jpg")), await response.Content.ReadAsByteArrayAsync());
         }
     }
 }
