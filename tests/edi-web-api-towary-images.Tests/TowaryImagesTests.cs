@@ -14,10 +14,11 @@ namespace WebApiTowaryImages.Tests
 
         public TowaryImagesTests(WebApplicationFactory<TowaryImagesController> factory)
         {
-            Directory.CreateDirectory(Path.Combine(_root, "imgs", "ab", "1234"));
+            string dir = Path.Combine(_root, "imgs", "ab", "1234");
+            Directory.CreateDirectory(dir);
             Directory.CreateDirectory(Path.Combine(_root, "secret"));
-            File.WriteAllBytes(Path.Combine(_root, "imgs", "ab", "1234", "x.png"), Bytes);
-            File.WriteAllBytes(Path.Combine(_root, "imgs", "ab", "1234", "x.unknownext"), Bytes);
+            File.WriteAllBytes(Path.Combine(dir, "x.png"), Bytes);
+            File.WriteAllBytes(Path.Combine(dir, "x.unknownext"), Bytes);
             File.WriteAllBytes(Path.Combine(_root, "secret", "x.png"), Bytes);
             _factory = factory.WithWebHostBuilder(b => b.UseSetting("Config:ImagesPath", Path.Combine(_root, "imgs")));
         }
