@@ -58,7 +58,7 @@ namespace WebApiTowaryImages.Controllers
             try
             {
                
-                string filepath = System.IO.Path.Combine(_env.ContentRootPath, "Resources", "1a" + ".jpg");
+                string filepath = System.IO.Path.Combine(_env.ContentRootPath, "Resources", "1a.jpg");
 
                 if (System.IO.File.Exists(filepath))
                 {
